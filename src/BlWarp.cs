@@ -1,0 +1,14 @@
+using System;
+using UnityEngine;
+
+public class BlWarp : BlStatus{
+
+    public override Tuple<bool, GameObject> heroTread()
+    {
+        // Returns the aura so the caller can keep or remove it; it is parented here.
+        _anim.SetBool("isHit", true);
+        GameObject aury = Instantiate<GameObject>(_auraPrefab, transform.position, Quaternion.identity);
+        aury.transform.parent = transform;
+        return new Tuple<bool, GameObject>(true, aury);
+    }
+}
