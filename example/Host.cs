@@ -18,6 +18,9 @@ public static class Host
 	public static void Boot()
 	{
 		EngineHost.Reset();
+		GameSparks.Core.GS.Reset();
+		GooglePlayConnection.Reset();
+		Facebook.Unity.FB.SetAccount(null, null);
 		SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("scene opened: " + scene.name);
 		SceneManager.sceneUnloaded += scene => Console.WriteLine("scene closed: " + scene.name);
 		EngineHost.SceneBuilder = Scenes.Build;

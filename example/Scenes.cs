@@ -133,10 +133,12 @@ public static class Scenes
 		var sound = Host.Wire(Object("b_sound", setting.transform).AddComponent<Toggle>(), setting, "Sound");
 		sound.onValueChanged.AddListener(on => setting.Sound());
 		Set(setting, "_b_sound", sound);
+		setting.gameObject.SetActive(false);
 
 		var fairy = Root<Fairy>("Fairy");
 		Set(fairy, "b_watchads", Button("b_watchads", fairy, "WatchAds"));
 		Set(fairy, "image", Image("image", fairy));
+		fairy.gameObject.SetActive(false);
 	}
 
 	static void Shop()

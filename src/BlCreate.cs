@@ -17,6 +17,7 @@ public class BlCreate : MonoBehaviour {
 	private Dictionary<int, int> _moving = new Dictionary<int, int> ();
 	private Dictionary<int, int> _exits = new Dictionary<int, int> ();
 	private List<Transform> _warps = new List<Transform> ();
+	private List<BlMove> _sliding = new List<BlMove> ();
 	private HeroSkill heroskill;
 	private GameObject _nFloor;
 
@@ -30,8 +31,14 @@ public class BlCreate : MonoBehaviour {
 		// A warp may raise floor: the rows up to it are put in place at once.
 		while (_row < floor - 1)
 			Build (false);
-		if (Time.time >= _next && heroskill._heroList.Count > 0)
-			CreateBrick ();
+		if (heroskill._heroList.Count > 0) {
+			if (Time.time >= _next)
+				CreateBrick ();
+		} else {
+			// With no hero left the rows on their way settle at once, ready for a hero to come back.
+			foreach (BlMove m in _sliding)
+				m.transform.position = new Vector3 (m.posiX, m.posiY);
+		}
 		if (floorfinished < floor - 1) {
 			floorfinished++;
 			Transform _old;
@@ -122,6 +129,7 @@ public class BlCreate : MonoBehaviour {
 				_move.id = k;
 				_move.FINISHED += Finished;
 				_move.move = true;
+				_sliding.Add (_move);
 				_moving [r]++;
 			}
 		}
@@ -145,6 +153,7 @@ public class BlCreate : MonoBehaviour {
 
 	private void Finished (BlMove bl) {
 		bl.FINISHED -= Finished;
+		_sliding.Remove (bl);
 		int r = Mathf.RoundToInt (bl.posiY);
 		if (--_moving [r] == 0)
 			Arrived (r);

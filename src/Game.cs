@@ -41,11 +41,14 @@ public class Game : MonoBehaviour {
 
 	#region Public Function
 	/// <summary>
-	/// Brings a hero back above the finished floor and play goes on.
+	/// Brings a hero back above the finished floor, with the spikes cleared, and play goes on.
 	/// </summary>
 	public void Continue () {
 		GameStatus.LIFE = 1;
-		CreateHero ("hero", PlayerStatus.CTID, new Vector3 (0f, GameObject.Find ("_Controller_Game").GetComponent<BlCreate> ().floor + 1f));
+		BlCreate _blCreate = GameObject.Find ("_Controller_Game").GetComponent<BlCreate> ();
+		foreach (BlSpike _spike in _blCreate.GetComponentsInChildren<BlSpike> ())
+			_spike.destroy ();
+		CreateHero ("hero", PlayerStatus.CTID, new Vector3 (0f, _blCreate.floor + 1f));
 		Invoke ("Walk", 0.1f);
 	}
 	#endregion

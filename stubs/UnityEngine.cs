@@ -2,21 +2,19 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using E = UnityEngine.EngineHost;
-using F = System.Reflection.BindingFlags;
 #pragma warning disable 660, 661
-
 namespace UnityEngine;
+
 public class SerializeField : Attribute { }
 public class HideInInspector : Attribute { }
 public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-internal class SD { internal string n; internal bool l; }
+class SD { internal string n; internal bool l; }
 
 public class Object {
 	internal bool dead;
@@ -28,17 +26,15 @@ public class Object {
 	public static implicit operator bool(Object o) => !Nil(o);
 	internal Object Copy() => (Object)MemberwiseClone();
 	public static Object Instantiate(Object o) => E.Clone(o, false, default, null);
-	public static Object Instantiate(Object o, Transform p) => E.Clone(o, false, default, p);
 	public static Object Instantiate(Object o, Vector3 v, Quaternion q, Transform p = null) => E.Clone(o, true, v, p);
 	public static T Instantiate<T>(T o) where T : Object => (T)E.Clone(o, false, default, null);
 	public static T Instantiate<T>(T o, Vector3 v, Quaternion q, Transform p = null) where T : Object => (T)E.Clone(o, true, v, p);
-	// Destroyed at the end of the current frame (Step).
-	public static void Destroy(Object o) { if (o) E.doomed.Add(o); }
+	public static void Destroy(Object o) { if (o) E.doomed.Add(o); } // done at the end of the frame
 	public static void DontDestroyOnLoad(Object o) => ((o as Component)?.go ?? (GameObject)o).Root.sc = E.ddol;
 }
 
 public sealed class GameObject : Object {
-	internal List<Component> cs = new List<Component>();
+	internal List<Component> cs = new();
 	internal bool self = true, asset;
 	internal SD sc;
 	internal Transform tr;
@@ -54,17 +50,15 @@ public sealed class GameObject : Object {
 	internal bool A => Root.asset;
 	public Transform transform => tr;
 	public GameObject gameObject => this;
-	public Scene scene => new Scene(Root.sc);
+	public Scene scene => new(Root.sc);
 	public bool activeSelf => self;
 	public bool activeInHierarchy => self && (!tr.p || tr.p.go.activeInHierarchy);
 	public void SetActive(bool v) { if (self != v) { self = v; E.Refresh(this); } }
 	public static GameObject Find(string n) => E.Live.FirstOrDefault(g => g.activeInHierarchy && g.name == n);
 	public static GameObject FindGameObjectWithTag(string t) => FindGameObjectsWithTag(t).FirstOrDefault();
 	public static GameObject[] FindGameObjectsWithTag(string t) => E.Live.Where(g => g.activeInHierarchy && g.tag == t).ToArray();
-	public Component GetComponent(Type t) => cs.FirstOrDefault(c => !c.dead && t.IsInstanceOfType(c));
-	public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+	public T GetComponent<T>() => GetComponents<T>().FirstOrDefault();
 	public T[] GetComponents<T>() => cs.Where(c => !c.dead).OfType<T>().ToArray();
-	public T GetComponentInChildren<T>(bool all = false) => GetComponentsInChildren<T>(all).FirstOrDefault();
 	public T[] GetComponentsInChildren<T>(bool all = false) => Tree(all).SelectMany(g => g.GetComponents<T>()).ToArray();
 	public T GetComponentInParent<T>() => tr.Up().Select(t => t.go.GetComponent<T>()).FirstOrDefault(c => c != null);
 	IEnumerable<GameObject> Tree(bool all) => all || activeInHierarchy ? tr.ch.ToList().SelectMany(t => t.go.Tree(all)).Prepend(this) : new GameObject[0];
@@ -72,21 +66,19 @@ public sealed class GameObject : Object {
 	public Component AddComponent(Type t) {
 		var c = (Component)Activator.CreateInstance(t, true);
 		c.go = this;
-		if (c is Transform) {
-			if (!(c is RectTransform r) || tr is RectTransform) return tr;
-			r.p = tr.p; r.ch = tr.ch; r.localPosition = tr.localPosition; r.localScale = tr.localScale;
+		if (c is Transform) { // a RectTransform takes the Transform's place
+			if (c is not RectTransform r || tr is RectTransform) return tr;
+			(r.p, r.ch, r.localPosition, r.localScale) = (tr.p, tr.ch, tr.localPosition, tr.localScale);
 			if (r.p) r.p.ch[r.p.ch.IndexOf(tr)] = r;
-			foreach (var k in r.ch) k.p = r;
-			cs[cs.IndexOf(tr)] = tr = r;
-			return r;
+			r.ch.ForEach(k => k.p = r);
+			return cs[cs.IndexOf(tr)] = tr = r;
 		}
 		cs.Add(c);
-		E.Added(c);
+		if (c is MonoBehaviour b) if (E.hold > 0) E.pend.Add(b.Hold()); else E.RB(b);
 		return c;
 	}
-	public void SendMessage(string n, object a = null, SendMessageOptions o = 0) => E.Sent(E.Send(this, n, a), n, o);
-	public void SendMessageUpwards(string n, object a = null, SendMessageOptions o = 0) =>
-		E.Sent(tr.Up().Aggregate(false, (f, t) => E.Send(t.go, n, a) | f), n, o);
+	public void SendMessage(string n, object a = null, SendMessageOptions o = 0) => E.Send(new[] { tr }, n, a, o);
+	public void SendMessageUpwards(string n, object a = null, SendMessageOptions o = 0) => E.Send(tr.Up(), n, a, o);
 }
 
 public class Component : Object {
@@ -96,12 +88,9 @@ public class Component : Object {
 	public override string name { get => go.name; set => go.name = value; }
 	public string tag { get => go.tag; set => go.tag = value; }
 	public T GetComponent<T>() => go.GetComponent<T>();
-	public Component GetComponent(Type t) => go.GetComponent(t);
 	public T[] GetComponents<T>() => go.GetComponents<T>();
-	public T GetComponentInChildren<T>(bool all = false) => go.GetComponentInChildren<T>(all);
 	public T[] GetComponentsInChildren<T>(bool all = false) => go.GetComponentsInChildren<T>(all);
 	public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-	public void SendMessage(string n, object a = null, SendMessageOptions o = 0) => go.SendMessage(n, a, o);
 	public void SendMessageUpwards(string n, object a = null, SendMessageOptions o = 0) => go.SendMessageUpwards(n, a, o);
 }
 
@@ -110,10 +99,10 @@ public class Behaviour : Component {
 	public bool enabled { get => en; set { if (en != value) { en = value; E.RB(this); } } }
 }
 
-// Rotation is ignored: world position = parent's TransformPoint(localPosition) (parent position + scaled offset).
+// Rotation is ignored: position = parent position + localPosition scaled by the parent's lossyScale.
 public class Transform : Component {
 	internal Transform p;
-	internal List<Transform> ch = new List<Transform>();
+	internal List<Transform> ch = new();
 	public Vector3 localPosition, localScale = Vector3.one;
 	public Transform parent { get => p; set => SetParent(value); }
 	public Transform root => p ? p.root : this;
@@ -125,9 +114,8 @@ public class Transform : Component {
 	public Vector3 position {
 		get => p ? p.TransformPoint(localPosition) : localPosition;
 		set {
-			if (!p) { localPosition = value; return; }
-			Vector3 s = p.lossyScale, d = value - p.position;
-			localPosition = new Vector3(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y, s.z == 0 ? 0 : d.z / s.z);
+			Vector3 s = p ? p.lossyScale : Vector3.one, d = value - (p ? p.position : default);
+			localPosition = new(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y, s.z == 0 ? 0 : d.z / s.z);
 		}
 	}
 	public Vector3 TransformPoint(Vector3 v) => position + Vector3.Scale(lossyScale, v);
@@ -135,7 +123,7 @@ public class Transform : Component {
 	public void SetParent(Transform np, bool worldPositionStays = true) {
 		Vector3 w = position;
 		SD s = go.Root.sc;
-		if (p) p.ch.Remove(this);
+		p?.ch.Remove(this);
 		p = np ? np : null;
 		if (p) p.ch.Add(this); else go.sc = s;
 		if (worldPositionStays) position = w;
@@ -147,26 +135,24 @@ public class RectTransform : Transform { public Vector2 sizeDelta; }
 
 public class YieldInstruction { }
 public class WaitForSeconds : YieldInstruction { internal float s; public WaitForSeconds(float seconds) { s = seconds; } }
-// A running coroutine (e set) or an Invoke timer (e null, rep < 0 for a single call).
+// A running coroutine (e set) or an Invoke timer (e null; rep <= 0: a single call).
 public sealed class Coroutine : YieldInstruction {
 	internal MonoBehaviour b; internal string n; internal IEnumerator e; internal float t, rep; internal int f; internal bool gone;
 }
 
 public class MonoBehaviour : Behaviour {
 	internal bool awoken, started, on, held;
-	public void Invoke(string n, float t) => InvokeRepeating(n, t, -1);
-	public void InvokeRepeating(string n, float t, float r) =>
-		E.jobs.Add(new Coroutine { b = this, n = n, t = Time.time + t, rep = r });
+	internal MonoBehaviour Hold() { held = true; return this; }
+	public void Invoke(string n, float t) => InvokeRepeating(n, t, 0);
+	public void InvokeRepeating(string n, float t, float r) => E.jobs.Add(new Coroutine { b = this, n = n, t = Time.time + t, rep = r });
 	public void CancelInvoke(string n = null) => Stop(c => c.e == null && (n == null || c.n == n));
-	public bool IsInvoking(string n) => E.jobs.Any(c => !c.gone && (object)c.b == this && c.e == null && c.n == n);
 	public Coroutine StartCoroutine(IEnumerator e) => E.Run(new Coroutine { b = this, e = e });
-	public Coroutine StartCoroutine(string n, object a = null) =>
-		E.Run(new Coroutine { b = this, n = n, e = E.Call(this, n, a) as IEnumerator });
+	public Coroutine StartCoroutine(string n, object a = null) => E.Run(new Coroutine { b = this, n = n, e = E.Call(this, n, a) as IEnumerator });
 	public void StopCoroutine(string n) => Stop(c => c.e != null && c.n == n);
 	public void StopCoroutine(IEnumerator e) => Stop(c => c.e == e);
 	public void StopCoroutine(Coroutine e) => Stop(c => c == e && c.e != null);
 	public void StopAllCoroutines() => Stop(c => c.e != null);
-	void Stop(Func<Coroutine, bool> f) { foreach (var c in E.jobs) if ((object)c.b == this && f(c)) c.gone = true; }
+	void Stop(Func<Coroutine, bool> f) { foreach (var c in E.jobs) if (c.b == this && f(c)) c.gone = true; }
 }
 
 public struct Quaternion { public static Quaternion identity => default; }
@@ -174,99 +160,77 @@ public struct Quaternion { public static Quaternion identity => default; }
 public struct Vector2 {
 	public float x, y;
 	public Vector2(float x, float y) { this.x = x; this.y = y; }
-	public static Vector2 zero => default;
-	public static Vector2 one => new Vector2(1, 1);
-	public static Vector2 up => new Vector2(0, 1);
-	public float magnitude => (float)Math.Sqrt(x * x + y * y);
-	public Vector2 normalized => (Vector2)((Vector3)this).normalized;
-	public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-	public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-	public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-	public static Vector2 operator *(float d, Vector2 a) => a * d;
-	public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-	public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y);
-	public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-	public override string ToString() => ((Vector3)this).ToString();
+	public static implicit operator Vector3(Vector2 v) => new(v.x, v.y);
+	public static implicit operator Vector2(Vector3 v) => new(v.x, v.y);
 }
 
 public struct Vector3 {
 	public float x, y, z;
 	public Vector3(float x, float y, float z = 0) { this.x = x; this.y = y; this.z = z; }
 	public static Vector3 zero => default;
-	public static Vector3 one => new Vector3(1, 1, 1);
-	public static Vector3 up => new Vector3(0, 1);
+	public static Vector3 one => new(1, 1, 1);
 	public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 	public Vector3 normalized => magnitude > 1e-5f ? this / magnitude : zero;
-	public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-	public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-	public static Vector3 operator -(Vector3 a) => a * -1;
-	public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-	public static Vector3 operator *(float d, Vector3 a) => a * d;
-	public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-	public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-	public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-	public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-	public static Vector3 MoveTowards(Vector3 a, Vector3 b, float d) { float m = Distance(a, b); return m <= d || m == 0 ? b : a + (b - a) * (d / m); }
-	// Critically damped spring toward target reaching it in about smoothTime (exp(-w t) by its Pade approximant).
-	public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime) {
+	public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
+	public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.x - b.x, a.y - b.y, a.z - b.z);
+	public static Vector3 operator *(Vector3 a, float d) => new(a.x * d, a.y * d, a.z * d);
+	public static Vector3 operator /(Vector3 a, float d) => a * (1 / d);
+	public static Vector3 Scale(Vector3 a, Vector3 b) => new(a.x * b.x, a.y * b.y, a.z * b.z);
+	public static Vector3 MoveTowards(Vector3 a, Vector3 b, float d) { float m = (b - a).magnitude; return m <= d ? b : a + (b - a) * (d / m); }
+	// Critically damped spring (exp(-w t) by its Pade approximant), no overshoot past the target.
+	public static Vector3 SmoothDamp(Vector3 cur, Vector3 target, ref Vector3 vel, float smoothTime) {
 		float dt = Time.deltaTime, w = 2f / Math.Max(1e-4f, smoothTime), k = w * dt;
-		if (dt <= 0) return current;
+		if (dt <= 0) return cur;
 		float ex = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
-		Vector3 off = current - target, tmp = (currentVelocity + off * w) * dt;
-		currentVelocity = (currentVelocity - tmp * w) * ex;
-		Vector3 r = target + (off + tmp) * ex, a = target - current, b = r - target;
-		if (a.x * b.x + a.y * b.y + a.z * b.z > 0) { r = target; currentVelocity = zero; }
+		Vector3 off = cur - target, tmp = (vel + off * w) * dt;
+		vel = (vel - tmp * w) * ex;
+		Vector3 r = target + (off + tmp) * ex, a = target - cur, b = r - target;
+		if (a.x * b.x + a.y * b.y + a.z * b.z > 0) { r = target; vel = zero; }
 		return r;
 	}
-	public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
+	public override string ToString() => FormattableString.Invariant($"({x:F1}, {y:F1}, {z:F1})");
 }
 
 public struct Color {
 	public float r, g, b, a;
 	public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
-	public static Color white => new Color(1, 1, 1);
-	public static Color black => new Color(0, 0, 0);
-	public static Color yellow => new Color(1, 0.92f, 0.016f);
-	public static Color cyan => new Color(0, 1, 1);
+	public static Color white => new(1, 1, 1);
+	public static Color black => new(0, 0, 0);
+	public static Color yellow => new(1, 0.92f, 0.016f);
+	public static Color cyan => new(0, 1, 1);
 }
 
 public struct Color32 {
 	public byte r, g, b, a;
 	public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-	public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+	public static implicit operator Color(Color32 c) => new(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
 }
 
 public static class Mathf {
 	public static float Sqrt(float f) => (float)Math.Sqrt(f);
 	public static float Abs(float f) => Math.Abs(f);
 	public static float Sign(float f) => f >= 0 ? 1 : -1;
-	public static float Min(float a, float b) => Math.Min(a, b);
-	public static float Max(float a, float b) => Math.Max(a, b);
-	public static int Min(int a, int b) => Math.Min(a, b);
 	public static int Max(int a, int b) => Math.Max(a, b);
 	public static float Clamp(float v, float lo, float hi) => v < lo ? lo : v > hi ? hi : v;
-	public static int Clamp(int v, int lo, int hi) => v < lo ? lo : v > hi ? hi : v;
 	public static float Clamp01(float v) => Clamp(v, 0, 1);
 	public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-	public static float MoveTowards(float a, float b, float d) => Math.Abs(b - a) <= d ? b : a + Sign(b - a) * d;
-	public static float Round(float f) => (float)Math.Round(f);
-	public static int RoundToInt(float f) => (int)Math.Round(f);
-	public static int FloorToInt(float f) => (int)Math.Floor(f);
-	public static int CeilToInt(float f) => (int)Math.Ceiling(f);
+	public static float Round(float f) => MathF.Round(f);
+	public static int RoundToInt(float f) => (int)MathF.Round(f);
+	public static int FloorToInt(float f) => (int)MathF.Floor(f);
+	public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
 }
 
 public static class Random {
-	internal static System.Random r = new System.Random(1);
+	internal static System.Random r = new(1);
+	public static float value => (float)r.NextDouble();
 	public static int Range(int min, int max) => min < max ? r.Next(min, max) : min;
 	public static float Range(float min, float max) => min + value * (max - min);
-	public static float value => (float)r.NextDouble();
 }
 
 public static class Time {
-	public static float timeScale = 1, fixedDeltaTime = 0.02f;
+	public static float timeScale = 1;
 	public static float time { get; internal set; }
 	public static float deltaTime { get; internal set; }
-	public static float unscaledDeltaTime { get; internal set; }
 }
 
 public static class Input {
@@ -287,7 +251,7 @@ public static class Application { public static void OpenURL(string url) => Cons
 
 // Assets the host registered (kept out of the world); otherwise blank placeholders named by the path.
 public static class Resources {
-	internal static Dictionary<string, Object> reg = new Dictionary<string, Object>();
+	internal static Dictionary<string, Object> reg = new();
 	public static void Register(string path, Object asset) {
 		reg[path] = asset;
 		if (asset is GameObject g) { g.asset = true; g.sc = null; }
@@ -298,9 +262,8 @@ public static class Resources {
 		if (reg.TryGetValue(path, out var o) && t.IsInstanceOfType(o)) return o;
 		if (t == typeof(Sprite)) return new Sprite { name = path };
 		if (!t.IsAssignableFrom(typeof(GameObject))) return null;
-		var g = new GameObject(path);
-		Register(path, g);
-		return g;
+		Register(path, o = new GameObject(path));
+		return o;
 	}
 }
 
@@ -308,67 +271,65 @@ public class Camera : Behaviour { public static Camera main => GameObject.FindGa
 public class Sprite : Object { }
 public class SpriteRenderer : Behaviour { public Sprite sprite; public Color color = Color.white; public int sortingOrder; }
 public class Animator : Behaviour {
-	Dictionary<string, bool> b = new Dictionary<string, bool>();
+	Dictionary<string, bool> b = new();
 	public void SetBool(string n, bool v) => b[n] = v;
-	public bool GetBool(string n) => b.TryGetValue(n, out var v) && v;
+	public bool GetBool(string n) => b.GetValueOrDefault(n);
 }
 
 public static class PlayerPrefs {
-	internal static Dictionary<string, object> p = new Dictionary<string, object>();
+	internal static Dictionary<string, object> p = new();
 	static T Get<T>(string k, T d) => p.TryGetValue(k, out var v) && v is T t ? t : d;
 	public static int GetInt(string k, int d = 0) => Get(k, d);
-	public static float GetFloat(string k, float d = 0) => Get(k, d);
 	public static string GetString(string k, string d = "") => Get(k, d);
 	public static void SetInt(string k, int v) => p[k] = v;
-	public static void SetFloat(string k, float v) => p[k] = v;
 	public static void SetString(string k, string v) => p[k] = v;
-	public static bool HasKey(string k) => p.ContainsKey(k);
-	public static void DeleteAll() => p.Clear();
 	public static void Save() { }
 }
 
-// The host's side of the engine: builds scenes through SceneBuilder and steps frames.
+// The host's side: builds scenes (SceneBuilder), steps frames, sets fields, feeds the mouse.
 public static class EngineHost {
 	public static Action<string> SceneBuilder;
-	internal static List<GameObject> objs = new List<GameObject>();
-	internal static List<MonoBehaviour> pend = new List<MonoBehaviour>();
-	internal static List<Object> doomed = new List<Object>();
-	internal static List<Coroutine> jobs = new List<Coroutine>();
-	internal static List<Action> ops = new List<Action>();
-	internal static List<SD> scenes = new List<SD>();
-	internal static SD active, building, ddol = new SD { n = "DontDestroyOnLoad", l = true };
+	internal static List<GameObject> objs = new();
+	internal static List<MonoBehaviour> pend = new();
+	internal static List<Object> doomed = new();
+	internal static List<Coroutine> jobs = new();
+	internal static List<Action> ops = new();
+	internal static List<SD> scenes = new();
+	internal static SD active, building, ddol;
 	internal static int hold, frame;
-	static Queue<bool> mouse = new Queue<bool>();
-	static Dictionary<(Type, string, bool), MethodInfo> mc = new Dictionary<(Type, string, bool), MethodInfo>();
-	static readonly object No = new object();
+	static Queue<bool> mouse = new();
+	static Dictionary<(Type, string, bool), MethodInfo> mc = new();
+	static readonly object No = new();
+	const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 	internal static IEnumerable<GameObject> Live => objs.Where(g => !g.dead && !g.A);
 	public static IEnumerable<GameObject> AllObjects => Live.ToList();
 
+	static EngineHost() => Reset();
 	public static void Reset() {
 		foreach (var g in objs) { g.dead = true; g.cs.ForEach(c => c.dead = true); }
 		objs.Clear(); pend.Clear(); doomed.Clear(); jobs.Clear(); ops.Clear(); scenes.Clear(); mouse.Clear();
 		active = building = null; hold = frame = 0;
 		ddol = new SD { n = "DontDestroyOnLoad", l = true };
 		Resources.reg.Clear(); PlayerPrefs.p.Clear(); SceneManager.Clear();
-		Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0; Time.timeScale = 1;
+		Time.time = Time.deltaTime = 0; Time.timeScale = 1;
 		Input.d = Input.h = Input.u = false;
-		Random.r = new System.Random(1);
+		Random.r = new(1);
 	}
 
+	// Objects made inside get Awake/OnEnable only when build returns.
 	public static void Batch(Action build) { hold++; try { build(); } finally { Release(); } }
 
 	public static void SetMouse(bool down) => mouse.Enqueue(down);
 
 	public static void Set(object target, string field, object value) {
 		FieldInfo f = null;
-		for (var t = target.GetType(); f == null && t != null; t = t.BaseType) f = t.GetField(field, F.Instance | F.Public | F.NonPublic | F.DeclaredOnly);
+		for (var t = target.GetType(); f == null && t != null; t = t.BaseType) f = t.GetField(field, All);
 		if (f == null) throw new MissingFieldException(target.GetType().Name, field);
 		Type ft = f.FieldType;
 		if (value is Array a && ft.IsArray && !ft.IsInstanceOfType(a)) {
-			var n = Array.CreateInstance(ft.GetElementType(), a.Length);
-			Array.Copy(a, n, a.Length);
-			value = n;
+			value = Array.CreateInstance(ft.GetElementType(), a.Length);
+			Array.Copy(a, (Array)value, a.Length);
 		} else if (value is IConvertible && !ft.IsInstanceOfType(value)) value = Convert.ChangeType(value, ft);
 		f.SetValue(target, value);
 	}
@@ -377,9 +338,9 @@ public static class EngineHost {
 		frame++;
 		var o = ops.ToArray(); ops.Clear();
 		foreach (var a in o) a();
-		Time.unscaledDeltaTime = dt; Time.deltaTime = dt * Time.timeScale; Time.time += Time.deltaTime;
+		Time.deltaTime = dt * Time.timeScale; Time.time += Time.deltaTime;
 		bool m = mouse.Count > 0 ? mouse.Dequeue() : Input.h;
-		Input.d = m && !Input.h; Input.u = !m && Input.h; Input.h = m;
+		(Input.d, Input.u, Input.h) = (m && !Input.h, !m && Input.h, m);
 		var bs = Live.SelectMany(g => g.cs).OfType<MonoBehaviour>().ToList();
 		foreach (var b in bs) if (b.on && !b.started) { b.started = true; Call(b, "Start"); }
 		foreach (var n in new[] { "FixedUpdate", "Update" })
@@ -396,7 +357,10 @@ public static class EngineHost {
 		jobs.RemoveAll(c => c.gone);
 		while (doomed.Count > 0) {
 			var d = doomed.ToArray(); doomed.Clear();
-			foreach (var x in d) Kill(x);
+			foreach (var x in d)
+				if (x is GameObject g) KillGo(g);
+				else if (x is Component c) { if (c is Transform) continue; Hooks(c); c.dead = true; c.go.cs.Remove(c); }
+				else x.dead = true;
 		}
 	}
 
@@ -407,32 +371,25 @@ public static class EngineHost {
 		foreach (var b in p) RB(b);
 	}
 
-	internal static void Added(Component c) {
-		if (!(c is MonoBehaviour b)) return;
-		if (hold > 0) { b.held = true; pend.Add(b); } else RB(b);
-	}
-
 	internal static void Refresh(GameObject g) {
-		foreach (var c in g.cs.ToArray()) RB(c);
-		foreach (var t in g.tr.ch.ToArray()) Refresh(t.go);
+		g.cs.ToList().ForEach(RB);
+		g.tr.ch.ToList().ForEach(t => Refresh(t.go));
 	}
 
-	// Awake on first activation, then OnEnable/OnDisable as "active and enabled" changes.
+	// Awake on the first activation, then OnEnable/OnDisable as "active and enabled" changes.
 	internal static void RB(Component c) {
-		if (!(c is MonoBehaviour b) || b.held || b.dead) return;
-		bool act = !b.go.A && b.go.activeInHierarchy;
-		if (act && !b.awoken) { b.awoken = true; Call(b, "Awake"); }
-		bool want = act && b.en && !b.dead && b.go.activeInHierarchy;
+		if (c is not MonoBehaviour b || b.held || b.dead) return;
+		if (!b.go.A && b.go.activeInHierarchy && !b.awoken) { b.awoken = true; Call(b, "Awake"); }
+		bool want = !b.go.A && b.go.activeInHierarchy && b.en && !b.dead;
 		if (want != b.on) { b.on = want; Call(b, want ? "OnEnable" : "OnDisable"); }
 	}
 
-	// Calls a method (any access) by name; returns its result, or No when the behaviour has no such method.
+	// Calls a method (any access) by name; returns its result, or No when there is no such method.
 	internal static object Call(MonoBehaviour b, string n, object a = null) {
 		var k = (b.GetType(), n, a != null);
 		if (!mc.TryGetValue(k, out var mi)) {
 			var ms = new List<MethodInfo>();
-			for (var t = b.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-				ms.AddRange(t.GetMethods(F.Instance | F.Public | F.NonPublic | F.DeclaredOnly).Where(x => x.Name == n));
+			for (var t = b.GetType(); t != typeof(MonoBehaviour); t = t.BaseType) ms.AddRange(t.GetMethods(All).Where(x => x.Name == n));
 			mc[k] = mi = ms.OrderBy(x => x.GetParameters().Length != (a != null ? 1 : 0)).FirstOrDefault();
 		}
 		if (mi == null) return No;
@@ -440,15 +397,14 @@ public static class EngineHost {
 		catch (TargetInvocationException x) { Debug.LogError(x.InnerException); return null; }
 	}
 
-	internal static bool Send(GameObject g, string n, object a) =>
-		g.activeInHierarchy && g.cs.ToArray().OfType<MonoBehaviour>().Aggregate(false, (f, b) => Call(b, n, a) != No | f);
-
-	internal static void Sent(bool found, string n, SendMessageOptions o) {
+	internal static void Send(IEnumerable<Transform> ts, string n, object a, SendMessageOptions o) {
+		bool found = false;
+		foreach (var b in ts.Where(t => t.go.activeInHierarchy).SelectMany(t => t.GetComponents<MonoBehaviour>()).ToList()) found |= Call(b, n, a) != No;
 		if (!found && o == 0) Debug.LogError("SendMessage " + n + " has no receiver!");
 	}
 
 	internal static Coroutine Run(Coroutine c) {
-		if (c.e == null) { Debug.LogError("Coroutine " + c.n + " not found"); return null; }
+		if (c.e == null) return null;
 		jobs.Add(c);
 		Advance(c);
 		return c;
@@ -461,25 +417,18 @@ public static class EngineHost {
 		} catch (Exception x) { c.gone = true; Debug.LogError(x); }
 	}
 
-	static void Kill(Object o) {
-		if (o is GameObject g) KillGo(g);
-		else if (o is Transform) return;
-		else if (o is Component c) { Hooks(c); c.dead = true; c.go.cs.Remove(c); }
-		else o.dead = true;
-	}
-
 	internal static void KillGo(GameObject g) {
 		if (g.dead) return;
-		foreach (var c in g.cs.ToArray()) Hooks(c);
-		foreach (var t in g.tr.ch.ToArray()) KillGo(t.go);
+		g.cs.ToList().ForEach(Hooks);
+		g.tr.ch.ToList().ForEach(t => KillGo(t.go));
 		g.cs.ForEach(c => c.dead = true);
 		g.dead = true;
 		objs.Remove(g);
-		if (g.tr.p) g.tr.p.ch.Remove(g.tr);
+		g.tr.p?.ch.Remove(g.tr);
 	}
 
 	static void Hooks(Component c) {
-		if (!(c is MonoBehaviour b) || b.dead) return;
+		if (c is not MonoBehaviour b || b.dead) return;
 		if (b.on) { b.on = false; Call(b, "OnDisable"); }
 		if (b.awoken) Call(b, "OnDestroy");
 	}
@@ -493,12 +442,12 @@ public static class EngineHost {
 		hold++;
 		foreach (var c in m.Values) {
 			for (var t = c.GetType(); t != typeof(Object); t = t.BaseType)
-				foreach (var f in t.GetFields(F.Instance | F.Public | F.NonPublic | F.DeclaredOnly)) f.SetValue(c, Map(f.GetValue(c), m));
+				foreach (var f in t.GetFields(All)) f.SetValue(c, Map(f.GetValue(c), m));
 			if (c is GameObject x) { x.asset = false; objs.Add(x); }
-			if (c is MonoBehaviour b) { b.awoken = b.started = b.on = false; b.held = true; pend.Add(b); }
+			if (c is MonoBehaviour b) { b.awoken = b.started = b.on = false; pend.Add(b.Hold()); }
 		}
 		var ng = (GameObject)m[g];
-		Transform tr = ng.tr;
+		var tr = ng.tr;
 		ng.name += "(Clone)";
 		ng.sc = building ?? active;
 		tr.p = null;
@@ -511,11 +460,11 @@ public static class EngineHost {
 
 	static void Collect(GameObject g, List<Object> l) {
 		l.Add(g); l.AddRange(g.cs);
-		foreach (var t in g.tr.ch) Collect(t.go, l);
+		g.tr.ch.ForEach(t => Collect(t.go, l));
 	}
 
 	static object Map(object v, Dictionary<Object, Object> m) {
-		if (v is Object o) return m.TryGetValue(o, out var r) ? r : v;
+		if (v is Object o) return m.GetValueOrDefault(o, o);
 		if (v is UnityEventBase e) return e.Copy();
 		if (v is Array a) {
 			a = (Array)a.Clone();

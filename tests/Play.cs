@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>Runs the start as a player would, and reads what the open scenes show.</summary>
+static class Play
+{
+	/// <summary>Boots the start and carries out the lines; returns what it printed.</summary>
+	public static string Run(params string[] lines)
+	{
+		return Then(new[] { "boot" }.Concat(lines).ToArray());
+	}
+
+	/// <summary>Carries out more lines in the booted start; returns what they printed.</summary>
+	public static string Then(params string[] lines)
+	{
+		var output = new StringWriter();
+		var console = Console.Out;
+		Console.SetOut(output);
+		try {
+			foreach (string line in lines) {
+				if (line == "boot") {
+					// a new start: what the last one signed in is gone
+					PlayerStatus.isGameCenterConnect = PlayerStatus.isSocialConnect = false;
+					PlayerStatus.isNewLogin = true;
+					PlayerStatus.isLanguage = "en";
+					Host.Boot();
+					Host.Wait(0.1f);
+				} else
+					Host.Do(line);
+			}
+		} finally {
+			Console.SetOut(console);
+		}
+		return output.ToString();
+	}
+
+	public static string SignIn(params string[] lines)
+	{
+		return Run(new[] { "click Landing.OpenLeaderBoard", "wait 1" }.Concat(lines).ToArray());
+	}
+
+	public static T Find<T>(string name = null) where T : Component
+	{
+		return EngineHost.AllObjects.Where(o => o.activeInHierarchy && (name == null || o.name == name))
+			.Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null);
+	}
+
+	public static string Text(string name, string under = null)
+	{
+		return EngineHost.AllObjects.Where(o => o.activeInHierarchy && o.name == name
+			&& (under == null || o.transform.parent.name == under)).Select(o => o.GetComponent<Text>()).First(t => t != null).text;
+	}
+
+	public static string Sprite(string name)
+	{
+		return Find<Image>(name).sprite.name;
+	}
+}
