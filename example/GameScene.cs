@@ -92,6 +92,7 @@ public static class GameScene
 	static T Piece<T>(string name, float size) where T : BlStatus
 	{
 		var go = Art(name, null);
+		go.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Sprites/Game/" + name);
 		go.AddComponent<BoxCollider2D>().size = new Vector2(size, size);
 		go.AddComponent<BlMove>();
 		var bl = go.AddComponent<T>();

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 
 public class EggShadow : MonoBehaviour {
 
+	// Heroes treading one egg in the same frame get the one follower it made.
+	private Dictionary<Transform, HeroController> _kept = new Dictionary<Transform, HeroController> ();
+
 	private List<HeroController> heroList {
 		get { return GameObject.FindGameObjectWithTag ("GameController").GetComponent<HeroSkill> ()._heroList; }
 	}
@@ -12,12 +15,15 @@ public class EggShadow : MonoBehaviour {
 	/// keeper's tid (tid when none is given).
 	/// </summary>
 	public HeroController KeepGhost (Transform egg, Vector3 pos, int direction, string idkeep, string tid) {
+		if (_kept.ContainsKey (egg))
+			return _kept [egg];
 		GameObject _go = Instantiate (Resources.Load<GameObject> ("Prefabs/Game/char/shadow"), new Vector3 (egg.position.x, pos.y), Quaternion.identity) as GameObject;
 		HeroController _hero = _go.GetComponent<HeroController> ();
 		_hero.tid = egg.name;
 		_hero.isFriend = true;
 		_hero.idkeep = idkeep == string.Empty ? tid : idkeep;
 		_hero.direction = direction;
+		_kept [egg] = _hero;
 		Destroy (egg.gameObject);
 		GameStatus.G_KEEP++;
 		GameStatus.LIFE++;

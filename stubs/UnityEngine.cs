@@ -341,10 +341,11 @@ public static class EngineHost {
 		Time.deltaTime = dt * Time.timeScale; Time.time += Time.deltaTime;
 		bool m = mouse.Count > 0 ? mouse.Dequeue() : Input.h;
 		(Input.d, Input.u, Input.h) = (m && !Input.h, !m && Input.h, m);
-		var bs = Live.SelectMany(g => g.cs).OfType<MonoBehaviour>().ToList();
-		foreach (var b in bs) if (b.on && !b.started) { b.started = true; Call(b, "Start"); }
-		foreach (var n in new[] { "FixedUpdate", "Update" })
+		foreach (var n in new[] { "FixedUpdate", "Update" }) {
+			var bs = Live.SelectMany(g => g.cs).OfType<MonoBehaviour>().ToList();
+			foreach (var b in bs) if (b.on && !b.started) { b.started = true; Call(b, "Start"); }
 			foreach (var b in bs) if (b.on && b.started) Call(b, n);
+		}
 		foreach (var c in jobs.ToArray()) {
 			if (c.gone) continue;
 			if (c.b.dead || c.e != null && !c.b.go.activeInHierarchy) c.gone = true;
