@@ -42,6 +42,29 @@ static class Play
 		return Run(new[] { "click Landing.OpenLeaderBoard", "wait 1" }.Concat(lines).ToArray());
 	}
 
+	/// <summary>Signs in, starts a game with the player's character and taps through the countdown.</summary>
+	public static string StartGame(params string[] lines)
+	{
+		GhostStatusList.ghosts.Clear();
+		SignIn();
+		return Then(new[] { "click CollectionItem.PlayGame", "wait 1.5", "press", "release", "wait 3.6" }.Concat(lines).ToArray());
+	}
+
+	/// <summary>Taps to climb onto each new row for the given seconds of play.</summary>
+	public static string Climb(float seconds)
+	{
+		var log = new System.Text.StringBuilder();
+		for (float t = 0; t < seconds; t += 0.53f)
+			log.Append(Then("press", "wait 0.08", "release", "wait 0.45"));
+		return log.ToString();
+	}
+
+	public static HeroController Lead()
+	{
+		var list = Find<HeroSkill>()._heroList;
+		return list.Count > 0 ? list[0] : null;
+	}
+
 	public static T Find<T>(string name = null) where T : Component
 	{
 		return EngineHost.AllObjects.Where(o => o.activeInHierarchy && (name == null || o.name == name))
