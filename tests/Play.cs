@@ -59,6 +59,15 @@ static class Play
 		return log.ToString();
 	}
 
+	/// <summary>Lets the heroes die until the continue screen (or game over) opens.</summary>
+	public static string Die(string screen = "GameContinue")
+	{
+		string log = "";
+		for (int i = 0; i < 100 && !log.Contains("scene opened: en_" + screen); i++)
+			log += Then("wait 0.1");
+		return log;
+	}
+
 	public static HeroController Lead()
 	{
 		var list = Find<HeroSkill>()._heroList;
