@@ -47,6 +47,7 @@ public class MenuTests
 		Assert.Contains("scene opened: en_Error", log);
 		Assert.Equal(GameStatus.msg_error.Second, Play.Text("t_error"));
 		Assert.NotNull(Play.Find<Button>("b_start"));
+		Assert.Equal("Signing in...", Play.Text("t_status"));
 		GS.Available = true;
 		log = Play.Then("click Error.Close", "wait 1");
 		Assert.Contains("scene opened: en_LeaderBoard", log);
