@@ -152,6 +152,11 @@ public class GameTests
 		var lead = Play.Lead();
 		Assert.Equal("p006", lead.tid);
 		Assert.True(lead.runSpeed > 0);
+		x = (int)Mathf.Clamp(Mathf.RoundToInt(lead.transform.position.x) + lead.direction, -4, 4);
+		Enumerable.Range(0, row.childCount).Select(row.GetChild).First(b => b.position.x == x).gameObject.AddComponent<BlSpike>();
+		Play.Then("wait 0.3");
+		Assert.True(lead.isImmune);
+		Assert.Equal("p006s", lead.GetComponentsInChildren<SplitAnimation>()[0].tid);
 
 		Play.Find<BlCreate>().floorfinished = 5;
 		Play.Then("wait 0.05");
@@ -181,5 +186,35 @@ public class GameTests
 		string log = Play.StartGame("wait 5");
 		Assert.Contains("scene opened: en_GameContinue", log);
 		Assert.Equal(0, GameStatus.LIFE);
+	}
+}
+
+public class GameRuleTests
+{
+	[Fact]
+	public void ADeathLeavesItsGhostSnappedOntoTheRowsAndAGamblerOnItsOwnGhostLosesScore()
+	{
+		Play.SignIn();
+		GhostStatusList.ghosts.Clear();
+		PlayerStatus.cList.Add(CharacterStatusList.GetCharacterByID("p001"));
+		Play.Find<Collection>().CharacterInfo();
+		Play.Then("wait 0.1", "click CollectionItem.OnClick p001", "click CollectionItem.PlayGame", "wait 1.5", "press", "release", "wait 3.6");
+		PlayerStatus.CTID = "n001";
+		GhostStatusList.AddGhost("p001", new Vector3(-2, 1));
+		GameStatus.SCORE = 1000;
+		var hero = Play.Lead();
+		hero.transform.position = new Vector3(-2.2f, 0.4f);
+		hero.Dead();
+		Assert.Equal(50, GameStatus.SCORE);
+
+		PlayerStatus.CTID = "p001";
+		Play.Find<Game>().Continue();
+		PlayerStatus.CTID = "n001";
+		Play.Then("wait 0.1");
+		hero = Play.Lead();
+		hero.transform.position = new Vector3(4.6f, 10.3f);
+		hero.Dead();
+		Assert.True(GhostStatusList.GetGhost("p001", new Vector3(4, 9)));
+		Assert.Equal(50, GameStatus.SCORE);
 	}
 }

@@ -226,9 +226,10 @@ public class MenuTests
 	{
 		Play.SignIn();
 		var banner = GoogleMobileAd.controller.banners[^2];
-		foreach (string open in new[] { "click Header.OpenEvent", "click Fairy.SetActive true", "click Setting.SetActive true", "click Header.OpenShop 1" }) {
+		foreach (string open in new[] { "click Header.OpenEvent", "click Fairy.SetActive true", "click Setting.SetActive true",
+			"click Header.OpenShop 1", "click Collection.SetActive false" }) {
 			AdMobManager.instance.ShowBanner();
-			Play.Then(open, "wait 0.1");
+			Play.Then(open, "click Collection.SetActive true", "wait 0.1");
 			Assert.False(banner.IsShown, open);
 		}
 	}
