@@ -36,8 +36,10 @@ namespace UnityEngine.Advertisements
 			ShowResult result = isInitialized ? nextResult : ShowResult.Failed;
 			nextResult = ShowResult.Finished;
 			isShowing = true;
+			EngineHost.Focus(false);
 			Debug.Log("Ad shown: " + placementId + " -> " + result);
 			isShowing = false;
+			EngineHost.Focus(true);
 			if (options != null && options.resultCallback != null)
 				options.resultCallback(result);
 		}

@@ -75,6 +75,7 @@ namespace Facebook.Unity
 
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
+			EngineHost.Focus(false);
 			if (onHide != null) onHide(false);
 			var result = new Result();
 			if (!IsInitialized) result.Error = "FB.Init has not been called";
@@ -83,6 +84,7 @@ namespace Facebook.Unity
 			result.AccessToken = AccessToken.CurrentAccessToken;
 			Debug.Log("Facebook login: " + (result.Error ?? id));
 			if (onHide != null) onHide(true);
+			EngineHost.Focus(true);
 			if (callback != null) callback(result);
 		}
 

@@ -334,6 +334,11 @@ public static class EngineHost {
 		f.SetValue(target, value);
 	}
 
+	// The application loses or regains focus, as when an ad or a sign-in dialog covers it.
+	public static void Focus(bool has) {
+		foreach (var b in Live.SelectMany(g => g.cs).OfType<MonoBehaviour>().Where(b => b.on).ToList()) Call(b, "OnApplicationFocus", has);
+	}
+
 	public static void Step(float dt = 0.02f) {
 		frame++;
 		var o = ops.ToArray(); ops.Clear();

@@ -36,7 +36,7 @@ public class AnalyticsTests
 		GameStatus.G_KEEP = 1;
 		GameStatus.G_TIMER -= 150000;
 		GameStatus.SCORE = 10000000;
-		GameStatus.COIN = 50;
+		GameStatus.COIN = 51;
 		GameStatus.DIAMOND = 26;
 		GameStatus.FLOOR = -3;
 		GameStatus.BRICK = 101;
@@ -53,7 +53,7 @@ public class AnalyticsTests
 		Assert.Equal("keep 1", result["Spit 2"]);
 		Assert.Equal("<=5", result["Time to play"]);
 		Assert.Equal("5000001-10000000", result["Score"]);
-		Assert.Equal(" 0-50", result["Coin"]);
+		Assert.Equal("51-100", result["Coin"]);
 		Assert.Equal("26-50", result["Diamond"]);
 		Assert.Equal("0-48", result["Floor"]);
 		Assert.Equal("101-250", result["Block"]);
