@@ -26,7 +26,9 @@ public static class GameScene
 		Obj("_eggShadow", null).AddComponent<EggShadow>();
 
 		var dialog = Obj("HeroDialogStart", null).AddComponent<HeroDialogStart>();
-		Obj("dialog_tap", dialog.transform).SetActive(false);
+		var tap = Obj("dialog_tap", dialog.transform);
+		tap.AddComponent<Image>();
+		tap.SetActive(false);
 		Set(dialog, "_HeroLivePrefabs", Load("char/walker"));
 		var count = Obj("CountDown", null);
 		count.AddComponent<Image>();
