@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Prime31;
+using static Scenes;
 
 /// <summary>
 /// What the Game scene file and the game's prefabs would hold: the objects, their components and the fields
@@ -81,11 +82,7 @@ public static class GameScene
 			Set(floor, n, Obj(n.Substring(1), floor.transform).AddComponent<Image>());
 		Register("ShowNFloor", floor.gameObject);
 
-		var walk = Obj("walker", null).AddComponent<AnimationCharWalk>();
-		var sprite = Art("sprite", walk.transform);
-		walk._animator = sprite.AddComponent<SplitAnimation>();
-		walk.hero = sprite.transform;
-		Register("char/walker", walk.gameObject);
+		Register("char/walker", Walker(null).gameObject);
 		for (int i = 1; i <= 14; i++)
 			Register("ic/" + i, Art("ic" + i, null));
 	}
@@ -126,14 +123,6 @@ public static class GameScene
 		return go;
 	}
 
-	static GameObject Obj(string name, Transform parent)
-	{
-		var go = new GameObject(name);
-		if (parent != null)
-			go.transform.SetParent(parent, false);
-		return go;
-	}
-
 	static GameObject Load(string path)
 	{
 		return Resources.Load<GameObject>("Prefabs/Game/" + path);
@@ -142,10 +131,5 @@ public static class GameScene
 	static void Register(string path, GameObject prefab)
 	{
 		Resources.Register("Prefabs/Game/" + path, prefab);
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		EngineHost.Set(target, field, value);
 	}
 }

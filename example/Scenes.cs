@@ -38,8 +38,8 @@ public static class Scenes
 			Set(over, "_t_score", Text("t_score", over));
 			Set(over, "_t_coin", Text("t_coin", over));
 			Set(over, "_exp", Exp(over));
-			Set(over, "_Result", Object("Result", over.transform));
-			Set(over, "_SelectionCharacter", Object("SelectionCharacter", over.transform));
+			Set(over, "_Result", Obj("Result", over.transform));
+			Set(over, "_SelectionCharacter", Obj("SelectionCharacter", over.transform));
 			break;
 		case "Error":
 			var error = Root<Error>("Error");
@@ -103,8 +103,8 @@ public static class Scenes
 		Set(header, "_t_coin", Text("t_coin", header));
 		Set(header, "_t_diamond", Text("t_diamond", header));
 		Set(header, "_EXP_gate", Exp(header));
-		Set(header, "_b_reward", Object("b_reward", header.transform).AddComponent<Animator>());
-		Set(header, "_b_fairy", Object("b_fairy", header.transform).AddComponent<Animator>());
+		Set(header, "_b_reward", Obj("b_reward", header.transform).AddComponent<Animator>());
+		Set(header, "_b_fairy", Obj("b_fairy", header.transform).AddComponent<Animator>());
 		var board = Image("m_board", header);
 		board.gameObject.SetActive(false);
 		Set(header, "_m_board", board);
@@ -112,10 +112,10 @@ public static class Scenes
 
 		var collection = Root<Collection>("Canvas_Collection");
 		collection.gameObject.AddComponent<ToggleGroup>();
-		var view = Object("view", collection.transform).AddComponent<DynamicScrollView>();
-		view.layout = Object("layout", view.transform);
+		var view = Obj("view", collection.transform).AddComponent<DynamicScrollView>();
+		view.layout = Obj("layout", view.transform);
 		Set(collection, "_CollectionView", view);
-		Set(collection, "_ScrollRectSnap", Object("snap", collection.transform).AddComponent<ScrollRectSnap>());
+		Set(collection, "_ScrollRectSnap", Obj("snap", collection.transform).AddComponent<ScrollRectSnap>());
 		Set(collection, "_t_name", Text("t_name", collection));
 		Set(collection, "_img_char", Image("img_char", collection));
 		Set(collection, "_t_score", Text("t_score", collection));
@@ -130,7 +130,7 @@ public static class Scenes
 		var setting = Root<Setting>("Setting");
 		Set(setting, "_b_fblogin", Button("b_fblogin", setting, "LoginFB").gameObject);
 		Set(setting, "_b_fblogout", Button("b_fblogout", setting, "LogoutFB").gameObject);
-		var sound = Host.Wire(Object("b_sound", setting.transform).AddComponent<Toggle>(), setting, "Sound");
+		var sound = Host.Wire(Obj("b_sound", setting.transform).AddComponent<Toggle>(), setting, "Sound");
 		sound.onValueChanged.AddListener(on => setting.Sound());
 		Set(setting, "_b_sound", sound);
 		setting.gameObject.SetActive(false);
@@ -146,17 +146,17 @@ public static class Scenes
 		var shop = Root<Shop>("Shop");
 		var group = shop.gameObject.AddComponent<ToggleGroup>();
 		foreach (string name in new[] { "_b_gold", "_b_diamond" }) {
-			var toggle = Object(name, shop.transform).AddComponent<Toggle>();
+			var toggle = Obj(name, shop.transform).AddComponent<Toggle>();
 			toggle.group = group;
 			Set(shop, name, toggle);
 		}
 	}
 
 	/// <summary>A walking hero: the walker and, under it, the sprite that SplitAnimation draws.</summary>
-	static AnimationCharWalk Walker(Transform parent)
+	internal static AnimationCharWalk Walker(Transform parent)
 	{
-		var walk = Object("hero", parent).AddComponent<AnimationCharWalk>();
-		var sprite = Object("sprite", walk.transform);
+		var walk = Obj("hero", parent).AddComponent<AnimationCharWalk>();
+		var sprite = Obj("sprite", walk.transform);
 		sprite.AddComponent<SpriteRenderer>();
 		walk._animator = sprite.AddComponent<SplitAnimation>();
 		walk.hero = sprite.transform;
@@ -167,7 +167,7 @@ public static class Scenes
 
 	static EXPBar Exp(Component parent)
 	{
-		var exp = Object("exp", parent.transform).AddComponent<EXPBar>();
+		var exp = Obj("exp", parent.transform).AddComponent<EXPBar>();
 		Set(exp, "_t_lvl", Text("t_lvl", exp));
 		Set(exp, "_t_percent", Text("t_percent", exp));
 		return exp;
@@ -181,10 +181,10 @@ public static class Scenes
 
 	static T Root<T>(string name) where T : Component
 	{
-		return Object(name, null).AddComponent<T>();
+		return Obj(name, null).AddComponent<T>();
 	}
 
-	static GameObject Object(string name, Transform parent)
+	internal static GameObject Obj(string name, Transform parent)
 	{
 		var obj = new GameObject(name);
 		if (parent != null)
@@ -194,15 +194,15 @@ public static class Scenes
 
 	static Text Text(string name, Component parent)
 	{
-		return Object(name, parent.transform).AddComponent<Text>();
+		return Obj(name, parent.transform).AddComponent<Text>();
 	}
 
 	static Image Image(string name, Component parent)
 	{
-		return Object(name, parent.transform).AddComponent<Image>();
+		return Obj(name, parent.transform).AddComponent<Image>();
 	}
 
-	static void Set(object target, string field, object value)
+	internal static void Set(object target, string field, object value)
 	{
 		EngineHost.Set(target, field, value);
 	}
