@@ -216,13 +216,8 @@ public class GameSparkManager : MonoBehaviour {
 	#region Game
 	public void StartGame () {
 		GameStatus.Reset ();
+		// LIFE is set by Game when the heroes that walked in start playing.
 		GameStatus.CHARACTER = PlayerStatus.GetCharacterByID (PlayerStatus.CTID);
-		GameStatus.LIFE = 1;
-		foreach (string tid in GameStatus.C_ENTRY) {
-			if (tid != string.Empty) {
-				GameStatus.LIFE++;
-			}
-		}
 		GhostStatusList.CTID = PlayerStatus.CTID;
 		CloseScene.open (PlayerStatus.isLanguage + "_Game");
 	}
