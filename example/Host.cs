@@ -134,7 +134,7 @@ public static class Host
 		method.Invoke(component, args);
 	}
 
-	/// <summary>Prints every active Text, and the sprite of every active Image and SpriteRenderer.</summary>
+	/// <summary>Prints every active Text, and the sprite of every active Image and SpriteRenderer (with where it stands).</summary>
 	public static void Show()
 	{
 		foreach (GameObject obj in EngineHost.AllObjects.Where(o => o.activeInHierarchy).ToList()) {
@@ -143,7 +143,8 @@ public static class Host
 			foreach (var image in obj.GetComponents<Image>())
 				Console.WriteLine("  image  " + obj.name + ": " + (image.sprite != null ? image.sprite.name : "-"));
 			foreach (var sprite in obj.GetComponents<SpriteRenderer>())
-				Console.WriteLine("  sprite " + obj.name + ": " + (sprite.sprite != null ? sprite.sprite.name : "-"));
+				Console.WriteLine("  sprite " + obj.name + ": " + (sprite.sprite != null ? sprite.sprite.name : "-")
+					+ string.Format(CultureInfo.InvariantCulture, " at ({0:F1}, {1:F1})", obj.transform.position.x, obj.transform.position.y));
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -56,7 +57,11 @@ public class GameTests
 	public void TreadingEveryBrickOfARowFinishesTheFloor()
 	{
 		Play.StartGame();
+		Func<float> shownHeroY = () => float.Parse(Play.Then("show").Split('\n').First(l => l.Contains("sprite hero: "))
+			.Split(", ")[1].TrimEnd(')'), CultureInfo.InvariantCulture);
+		float startY = shownHeroY();
 		Play.Climb(6);
+		Assert.True(shownHeroY() > startY);
 		Assert.True(GameStatus.FLOOR > 0);
 		Assert.Equal(GameStatus.FLOOR, GameStatus.G_FLOORFULL);
 		Assert.True(GameStatus.SCORE >= GameStatus.BRICK * 10);
