@@ -13,7 +13,7 @@ public static class CharacterStatusList {
 		Add ("n005", 1, 10, "Pebble", "เพบเบิล", N, NT);
 		Add ("n006", 1, 10, "Frosty", "ฟรอสตี้", N, NT);
 		Add ("n007", 1, 10, "Shade", "เชด", "Turns into Reaper with its ghost.", "กลายร่างเป็นรีปเปอร์");
-		Add ("p001", 1, 5, "Gambler", "แกมเบลอร์", "Dying on its own ghost cuts score to 5%.", "ตายทับวิญญาณตัวเอง คะแนนเหลือ 5%");
+		Add ("p001", 1, 5, "Gambler", "แกมเบลอร์", "Dying on its own ghost adds 5% to the score.", "ตายทับวิญญาณตัวเอง คะแนนเพิ่ม 5%");
 		Add ("p002", 1, 5, "Jassy", "แจสซี่", "Full floor: extra bonus.", "เต็มชั้น ได้โบนัสเพิ่ม");
 		Add ("p003", 1, 5, "Uwargg", "อูวาร์ก", "Full floor: bonus and a half.", "เต็มชั้น ได้โบนัสอีกครึ่ง");
 		Add ("p004", 1, 5, "Andy", "แอนดี้", "Floor counts full at 4 bricks.", "เหยียบ 4 ก้อนนับเต็มชั้น");

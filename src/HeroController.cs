@@ -223,7 +223,6 @@ public class HeroController : MonoBehaviour
 
     private void recreiveBonus()
     {
-        CancelInvoke("recreiveBonus");
         blCreate.recreiveBonus(heroskill._diamond);
     }
 
@@ -622,7 +621,7 @@ public class HeroController : MonoBehaviour
             {
                 bool isGhost = GhostStatusList.AddGhost(this.tid, _position);
                 if (!isGhost && GhostStatusList.GetGhost("p001", _position) && this.tid == "p001")
-                    GameStatus.SCORE = Mathf.FloorToInt(GameStatus.SCORE * 0.05f * GameStatus.G_BXSCORE);
+                    GameStatus.SCORE += Mathf.FloorToInt(GameStatus.SCORE * 0.05f * GameStatus.G_BXSCORE);
                 Debug.Log("#DEAD ->> isGhost:" + isGhost +", TID:" + this.tid + ", position:" + _position);
             }
             GameStatus.LIFE--;

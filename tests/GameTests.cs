@@ -197,7 +197,7 @@ public class GameTests
 public class GameRuleTests
 {
 	[Fact]
-	public void ADeathLeavesItsGhostSnappedOntoTheRowsAndAGamblerOnItsOwnGhostLosesScore()
+	public void ADeathLeavesItsGhostSnappedOntoTheRowsAndAGamblerOnItsOwnGhostGainsScore()
 	{
 		Play.SignIn();
 		GhostStatusList.ghosts.Clear();
@@ -210,7 +210,7 @@ public class GameRuleTests
 		var hero = Play.Lead();
 		hero.transform.position = new Vector3(-2.2f, 0.4f);
 		hero.Dead();
-		Assert.Equal(50, GameStatus.SCORE);
+		Assert.Equal(1050, GameStatus.SCORE);
 
 		PlayerStatus.CTID = "p001";
 		Play.Find<Game>().Continue();
@@ -220,6 +220,6 @@ public class GameRuleTests
 		hero.transform.position = new Vector3(4.6f, 10.3f);
 		hero.Dead();
 		Assert.True(GhostStatusList.GetGhost("p001", new Vector3(4, 9)));
-		Assert.Equal(50, GameStatus.SCORE);
+		Assert.Equal(1050, GameStatus.SCORE);
 	}
 }
