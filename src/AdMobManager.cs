@@ -47,7 +47,11 @@ public class AdMobManager : MonoBehaviour
 	{
 		if (Advertisement.isSupported)
 		{
+#if UNITY_IOS
+			Advertisement.Initialize(UnityAdsIOSId);
+#else
 			Advertisement.Initialize(UnityAdsAndroidId);
+#endif
 		}
 	}
 
@@ -93,7 +97,7 @@ public class AdMobManager : MonoBehaviour
 	/// </summary>
 	void RequestBanner()
 	{
-		GoogleMobileAd.SetBannersUnitID("ANDROID_BANNER_UNIT_ID", "IOS_BANNER_UNIT_ID", string.Empty);
+		GoogleMobileAd.SetBannersUnitID(BannersAndroidId, BannersIOSId, string.Empty);
         banner = GoogleMobileAd.controller.CreateAdBanner(TextAnchor.LowerCenter, GADBannerSize.BANNER);
         banner.OnLoadedAction += this.OnOpenedAction;
         banner.ShowOnLoad = false;
@@ -105,12 +109,12 @@ public class AdMobManager : MonoBehaviour
     void OnOpenedAction(GoogleMobileAdBanner banner)
     {
         Debug.Log("*** banner ***" + banner.id);
-        banner.OnOpenedAction -= this.OnOpenedAction;
+        banner.OnLoadedAction -= this.OnOpenedAction;
     }
     void OnOpenedActionOver(GoogleMobileAdBanner banner)
     {
         Debug.Log("*** banner ***" + banner_over.id);
-        banner_over.OnOpenedAction -= this.OnOpenedActionOver;
+        banner_over.OnLoadedAction -= this.OnOpenedActionOver;
     }
 
     /// <summary>

@@ -232,6 +232,11 @@ public class MenuTests
 			Play.Then(open, "click Collection.SetActive true", "wait 0.1");
 			Assert.False(banner.IsShown, open);
 		}
+		var configured = new GameObject("AdMobManager");
+		configured.SetActive(false);
+		configured.AddComponent<AdMobManager>().BannersAndroidId = "banner-android";
+		configured.SetActive(true);
+		Assert.Equal("banner-android", GoogleMobileAd.controller.banners[^1].unitId);
 	}
 }
 
