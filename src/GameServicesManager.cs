@@ -35,6 +35,7 @@ public class GameServicesManager : MonoBehaviour
             Debug.Log("Connected!");
             // Success reaches the callback only once the OAuth token has loaded, not at connect
             // time.
+            GooglePlayManager.ActionOAuthTokenLoaded -= ActionOAuthTokenLoaded;
             GooglePlayManager.ActionOAuthTokenLoaded += ActionOAuthTokenLoaded;
             Singleton<GooglePlayManager>.Instance.LoadToken();
             SetConnectionState(UM_ConnectionState.CONNECTED);
@@ -89,13 +90,15 @@ public class GameServicesManager : MonoBehaviour
 
     /// <summary>
     /// The callback is replaced even when the call returns early, so it receives the outcome of the
-    /// attempt already in progress.
+    /// attempt already in progress, or success at once when already signed in.
     /// </summary>
     public void SignIn(Action<bool> callback = null)
     {
         _callback = callback;
         if (_ConnectionSate == UM_ConnectionState.CONNECTED || _ConnectionSate == UM_ConnectionState.CONNECTING)
         {
+            if (PlayerStatus.isGameCenterConnect && _callback != null)
+                _callback(true);
             return;
         }
         SetConnectionState(UM_ConnectionState.CONNECTING);

@@ -35,6 +35,9 @@ public class MenuTests
 	{
 		Play.Run("account google g-7 Ann Lee", "click Landing.OpenLeaderBoard", "wait 1");
 		Assert.Equal("Ann Lee", PlayerStatus.displayName);
+		bool? signedIn = null;
+		GameServicesManager.instance.SignIn(ok => signedIn = ok);
+		Assert.True(signedIn);
 	}
 
 	[Fact]
