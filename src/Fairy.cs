@@ -32,6 +32,8 @@ public class Fairy : MonoBehaviour {
 	}
 
 	public void WatchAds(){
+		AdMobManager.instance.REWARD -= AdsFinished;
+		AdMobManager.instance.FAILED -= AdsFailed;
 		AdMobManager.instance.REWARD += AdsFinished;
 		AdMobManager.instance.FAILED += AdsFailed;
 		AdMobManager.instance.ShowRewardedAd();
