@@ -53,7 +53,7 @@ public class BlCreate : MonoBehaviour {
 			_shownFloor = GameStatus.FLOOR;
 			if (_nFloor)
 				Destroy (_nFloor);
-			_nFloor = Instantiate (Resources.Load<GameObject> ("Prefabs/Game/ShowNFloor"), new Vector3 (0f, floor + 2f), Quaternion.identity) as GameObject;
+			_nFloor = Instantiate (Resources.Load<GameObject> ("Prefabs/Game/ShowNFloor"), new Vector3 (0f, floor + 2f), Quaternion.identity);
 		}
 		// A warp once used holds the aura it made.
 		for (int i = _warps.Count - 1; i >= 0; i--) {
@@ -182,7 +182,7 @@ public class BlCreate : MonoBehaviour {
 			_floor.parent = transform;
 			_rows [r] = _floor;
 		}
-		GameObject _go = Instantiate (Resources.Load<GameObject> ("Prefabs/Game/bl/" + prefab), new Vector3 (x, r), Quaternion.identity) as GameObject;
+		GameObject _go = Instantiate (Resources.Load<GameObject> ("Prefabs/Game/bl/" + prefab), new Vector3 (x, r), Quaternion.identity);
 		_go.transform.parent = _floor;
 		_go.tag = tag;
 		return _go.GetComponent<BlStatus> ();

@@ -62,7 +62,7 @@ public class Collection : MonoBehaviour {
 				_cs = PlayerStatus.GetCharacterByID (CharacterStatusList.cStatus[i].tid);
 				GameObject _cObj;
 				if(_cs != null){
-					_cObj = GameObject.Instantiate(ItemPrefabs[0]) as GameObject;
+					_cObj = GameObject.Instantiate(ItemPrefabs[0]);
 					fIsNew = true;
 					for(int j=0;j<cList.Length;j++){
 						if(_cs.tid == cList[j].tid){
@@ -72,7 +72,7 @@ public class Collection : MonoBehaviour {
 					}
 				}else{
 					fIsNew = false;
-					_cObj = GameObject.Instantiate(ItemPrefabs[1]) as GameObject;
+					_cObj = GameObject.Instantiate(ItemPrefabs[1]);
 					_cs = CharacterStatusList.cStatus[i];
 				}
 				_cObj.GetComponent<CollectionItem> ().status = _cs;

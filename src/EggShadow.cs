@@ -17,7 +17,7 @@ public class EggShadow : MonoBehaviour {
 	public HeroController KeepGhost (Transform egg, Vector3 pos, int direction, string idkeep, string tid) {
 		if (_kept.ContainsKey (egg))
 			return _kept [egg];
-		GameObject _go = Instantiate (Resources.Load<GameObject> ("Prefabs/Game/char/shadow"), new Vector3 (egg.position.x, pos.y), Quaternion.identity) as GameObject;
+		GameObject _go = Instantiate (Resources.Load<GameObject> ("Prefabs/Game/char/shadow"), new Vector3 (egg.position.x, pos.y), Quaternion.identity);
 		HeroController _hero = _go.GetComponent<HeroController> ();
 		_hero.tid = egg.name;
 		_hero.isFriend = true;

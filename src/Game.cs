@@ -77,7 +77,7 @@ public class Game : MonoBehaviour {
 
 	private HeroController CreateHero (string prefab, string tid, Vector3 pos) {
 		pos.x = Mathf.Clamp (pos.x, -4f, 4f);
-		GameObject _go = Instantiate (Resources.Load<GameObject> ("Prefabs/Game/char/" + prefab), pos, Quaternion.identity) as GameObject;
+		GameObject _go = Instantiate (Resources.Load<GameObject> ("Prefabs/Game/char/" + prefab), pos, Quaternion.identity);
 		HeroController _hero = _go.GetComponent<HeroController> ();
 		_hero.tid = tid;
 		return _hero;

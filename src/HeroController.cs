@@ -585,7 +585,7 @@ public class HeroController : MonoBehaviour
         }
         SoundManager.PlaySFX("hit");
         if (_touchbar)
-            _touchbar.transform.localScale = new Vector3((float)direction, 1f, 1f);
+            _touchbar.transform.localScale = new Vector3(direction, 1f, 1f);
     }
 
     public virtual void Dead()
@@ -633,7 +633,7 @@ public class HeroController : MonoBehaviour
                 _posEffectDead.x = 4f;
             else if (_posEffectDead.x < -4f)
                 _posEffectDead.x = -4f;
-            GameObject _soulCreate = Instantiate(soulPrefab, _posEffectDead, Quaternion.identity) as GameObject;
+            GameObject _soulCreate = Instantiate(soulPrefab, _posEffectDead, Quaternion.identity);
             _soulCreate.transform.parent = transform.parent;
             // When the lead hero dies, the shadow at the front of the queue takes its place and
             // starts walking; a follower just takes its own shadow away.
@@ -699,7 +699,7 @@ public class HeroController : MonoBehaviour
 
     private void BombEff(int i)
     {
-        GameObject _go = Instantiate(effPrefab[i], transform.position, Quaternion.identity) as GameObject;
+        GameObject _go = Instantiate(effPrefab[i], transform.position, Quaternion.identity);
         _go.transform.parent = transform.parent;
     }
 }

@@ -35,7 +35,7 @@ public class HeroDialogStart : MonoBehaviour
 
     private AnimationCharWalk CharEntry(GameObject prefab, string tid, Vector3 startTrans, Vector3 endTrans)
     {
-        GameObject _heroW = Instantiate(prefab, startTrans, Quaternion.identity) as GameObject;
+        GameObject _heroW = Instantiate(prefab, startTrans, Quaternion.identity);
         AnimationCharWalk _anim = _heroW.GetComponent<AnimationCharWalk>();
         _anim.tid = tid;
         _anim.startTrans = startTrans;

@@ -43,7 +43,7 @@ public class IconSkill : MonoBehaviour {
 			int _cc = transform.childCount;
 			// Each new icon sits 0.25 units right of the last, so the fourth icon lands at x+0.75.
 			var _pos = transform.position + new Vector3 (0.25f * _cc, 0, 0);
-			GameObject ic = (GameObject)Instantiate (icPrefab [getC-1], _pos, Quaternion.identity);
+			GameObject ic = Instantiate (icPrefab [getC-1], _pos, Quaternion.identity);
 			ic.name = getC.ToString();
 			ic.transform.parent = transform;
 			ic.transform.localScale = Vector3.one;
