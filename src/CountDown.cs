@@ -12,7 +12,6 @@ public class CountDown : MonoBehaviour {
 	private int _COUNT_START = 3;
 	private Image im;
 	private SpriteCollection sprites;
-	private static update ez;
 	// Use this for initialization
 
 	private void Awake(){

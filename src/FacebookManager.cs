@@ -144,10 +144,9 @@ public class FacebookManager : MonoBehaviour
                 Debug.Log("last_name " + last_name);
                 Debug.Log("email " + email);
 
-                List<object> objs = new List<object>();
                 // Expects friends.data to be a list of dictionaries. A missing key or a different
                 // shape throws here, before the connect state or callback is set.
-                objs = (List<object>)(result.ResultDictionary["friends"] as Dictionary<string, object>)["data"];
+                List<object> objs = (List<object>)(result.ResultDictionary["friends"] as Dictionary<string, object>)["data"];
                 int length = objs.Count;
                 friendIds = new List<string>();
                 for (int i = 0; i < length; i++)

@@ -79,8 +79,7 @@ public class HeroController : MonoBehaviour
         live.GetComponent<Animator>().SetBool("isLive", true);
         transform.localScale = new Vector3(direction, transform.localScale.y, 1f);
         blCreate = GameObject.Find("_Controller_Game").GetComponent<BlCreate>();
-        Transform eggShadow = GameObject.Find("_eggShadow").gameObject.transform;
-        _eggShadow = eggShadow.GetComponent<EggShadow>();
+        _eggShadow = GameObject.Find("_eggShadow").GetComponent<EggShadow>();
         _animator.tid = tid;
         heroskill = GameObject.FindGameObjectWithTag("GameController").GetComponent<HeroSkill>();
         if (isHero)
@@ -423,8 +422,6 @@ public class HeroController : MonoBehaviour
             _seeAreaVector.x += direction * 1;
             Vector2 _hitAreaVector = _boxColliderBound;
             _hitAreaVector.x += 0.1f * direction;
-            Vector2 _relaseAreaVector = _boxColliderBound;
-            _relaseAreaVector.y += 0.3f;
             Debug.DrawLine(_boxColliderBound, _seeAreaVector, Color.white);
             _heroSeeArea = Physics2D.Linecast(_boxColliderBound, _seeAreaVector);
             Vector2 _hitAreaDirPos = _boxColliderBound;
