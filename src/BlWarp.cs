@@ -7,8 +7,8 @@ public class BlWarp : BlStatus{
     {
         // Returns the aura so the caller can keep or remove it; it is parented here.
         _anim.SetBool("isHit", true);
-        GameObject aury = Instantiate<GameObject>(_auraPrefab, transform.position, Quaternion.identity);
-        aury.transform.parent = transform;
-        return new Tuple<bool, GameObject>(true, aury);
+        GameObject aura = Instantiate<GameObject>(_auraPrefab, transform.position, Quaternion.identity);
+        aura.transform.parent = transform;
+        return new Tuple<bool, GameObject>(true, aura);
     }
 }
