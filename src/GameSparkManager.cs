@@ -278,9 +278,10 @@ public class GameSparkManager : MonoBehaviour {
 	#endregion
 
 	#region Fairy
+	// Answered on the next frame, as the server answers: Header reloads on G_FAIRY at minute :00 and :30.
 	public void LoadFairy () {
 		FairyState ();
-		G_FAIRY ();
+		Dispatcher.Instance.Invoke (() => { G_FAIRY (); });
 	}
 
 	// Sets PlayerStatus.fairy (number or 0, now, next one due) and isFairyEarned; returns this period's start.

@@ -197,6 +197,13 @@ public class MenuTests
 		Play.Then("click Fairy.WatchAds", "wait 1.5");
 		Assert.True(PlayerStatus.isFairyEarned);
 		Assert.Matches(@"^\d\d:\d\d$", Play.Text("t_fairy"));
+		// a reload is answered later, else Header, reloading on G_FAIRY at minute :00 and :30, calls itself back
+		bool answered = false;
+		GameSparkManager.instance.G_FAIRY += () => answered = true;
+		GameSparkManager.instance.LoadFairy();
+		Assert.False(answered);
+		Play.Then("wait 0.1");
+		Assert.True(answered);
 	}
 
 	[Fact]
